@@ -165,19 +165,19 @@ namespace KNmRiretBD
 
         public Object AS_DataRequest(String ProviderName, Object Data)
         {
-            Object[] iData;
-            // Any value other than DBNull is cast straight to object[]. A scalar therefore fails
-            // with InvalidCastException, which the final catch reports.
-            if (!(Data is System.DBNull))
-                iData = (Object[])Data;
-            else
-            {
-                iData = new Object[1];
-                iData[0] = "";
-            }
-
+            Object[] iData = null;
             try
             {
+                // Any value other than DBNull is cast straight to object[]. A scalar therefore fails
+                // with InvalidCastException, which the final catch reports.
+                if (!(Data is System.DBNull))
+                    iData = (Object[])Data;
+                else
+                {
+                    iData = new Object[1];
+                    iData[0] = "";
+                }
+
                 return(com.AS_DataRequest(ProviderName, iData));
             }
             catch (FaultException ex)
