@@ -97,11 +97,8 @@ namespace KNmRiretBD
             }
             catch (TimeoutException ex)
             {
-                InicializaServer();
-                Object fnOut = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (fnOut == null)
-                    return DBNull.Value;
-                return fnOut;
+                // A timeout is not retried: the server may already have applied the delta.
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -539,12 +536,8 @@ namespace KNmRiretBD
             }
             catch (TimeoutException excep)
             {
-                InicializaServer();
-                object[] lData = (Object[])pDataIN;
-                object[] lData_out;
-                int lRetorna = com.EjecutarSQL(lData, out lData_out, out pStError);
-                pDataOUT = lData_out;
-                return lRetorna;
+                // A timeout is not retried: the statements may already have run on the server.
+                throw new COMException(excep.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

@@ -156,7 +156,8 @@ namespace KNmRiretBD.Tests
         }
 
         // Under Mono, the first call on a connection that the server dropped fails with a
-        // TimeoutException; a call that does not reconnect leaves that channel broken.
+        // TimeoutException; a call that does not reconnect leaves that channel broken. An update
+        // or SQL that times out is not sent again, as the server may already have run it.
         [Fact]
         public void LostSessionLogsInAgainForSomeCalls()
         {
@@ -175,8 +176,11 @@ namespace KNmRiretBD.Tests
             Int32 recsOut;
             Assert.Equal("uno\n", Records("SESION", -1, ref parameters, out recsOut));
             Restart("clave");
-            Assert.Equal(0, riret.EjecutarSQL(new Object[] { "SELECT * FROM SESION" }, out output, out error));
-            Assert.Equal(new Object[] { "uno" }, output);
+            Assert.Contains(Inactividad, Assert.Throws<COMException>(() => riret.EjecutarSQL(new Object[] { "SELECT * FROM SESION" }, out output, out error)).Message);
+            Connect();
+            Restart("clave");
+            Assert.Contains(Inactividad, Assert.Throws<COMException>(() => Apply("SESION", "dos\n")).Message);
+            Connect();
             Restart("nueva");
             Assert.Equal("Usuario o clave no válidos", Assert.Throws<COMException>(() => Records("SESION", -1, ref parameters, out recsOut)).Message);
         }
