@@ -37,8 +37,8 @@ namespace KNmRiretBD
             Set_Appserver(g_valueA, g_valueB);
             // The login data replayed here is the array from the last ProgramLogin call. A return
             // of 1 means the login was refused, and that becomes a COMException carrying the
-            // server's text. A connection failure during this login returns 0, so it passes
-            // silently and the retried call fails instead.
+            // server's text. A connection failure during this login returns 1 as well, with the
+            // transport's text.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
             return;
@@ -61,9 +61,11 @@ namespace KNmRiretBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // A new channel is built on each call. The previous one is not closed here, only
-            // replaced.
+            // A new channel is built on each call. The previous one is aborted, so that its
+            // connection is released.
             ServiceWrapper<IKNmRiretWCF> _client = new ServiceWrapper<IKNmRiretWCF>(valueA, valueB);
+            if (com != null)
+                ((System.ServiceModel.IClientChannel)(com)).Abort();
             com = _client.Channel;
         }
         // Funciones estándar de paquete AppServer
@@ -320,18 +322,17 @@ namespace KNmRiretBD
             }
             catch (CommunicationException excep)
             {
-                // A connection failure or timeout is not thrown. The method returns 0 with the
-                // message in p_txtError. InicializaServer only treats 1 as failure, so this case
-                // counts as a success there.
+                // A connection failure or timeout is not thrown. The method returns 1, the failure
+                // code, with the message in p_txtError.
                 p_data_out = 0;
                 p_txtError = excep.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException excep)
             {
                 p_data_out = 0;
                 p_txtError = excep.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
