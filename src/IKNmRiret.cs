@@ -26,8 +26,8 @@ namespace KNmRiretBD
         void Set_Appserver(String valueA, String valueB);
 
         /// <summary>
-        /// Login return code: 1 means failure to InicializaServer. The bridge itself returns 0 when
-        /// it cannot reach the service.
+        /// Login return code: 1 means failure to InicializaServer. The bridge itself returns 1, with
+        /// the transport's text, when it cannot reach the service.
         /// </summary>
         Int32 ProgramLogin(Object p_data_in, out Object p_data_out, out String p_txtError);
 
